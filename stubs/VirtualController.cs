@@ -17,6 +17,10 @@ namespace Happy_Fun_Bounce
 		static extern IntPtr SDL_JoystickOpen(int deviceIndex);
 		[DllImport("libSDL2-2.0.so.0")]
 		static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+		[DllImport("libSDL2-2.0.so.0")]
+		static extern void SDL_JoystickClose(IntPtr joystick);
+		[DllImport("libSDL2-2.0.so.0")]
+		static extern int SDL_JoystickDetachVirtual(int deviceIndex);
 
 		// Each button the game acts on, its SDL button index and its key.
 		static readonly (Buttons button, int index, Keys key)[] Mapping =
@@ -28,11 +32,6 @@ namespace Happy_Fun_Bounce
 			(Buttons.LeftShoulder, 9, Keys.Left),
 			(Buttons.RightShoulder, 10, Keys.Right),
 		};
-
-		[DllImport("libSDL2-2.0.so.0")]
-		static extern void SDL_JoystickClose(IntPtr joystick);
-		[DllImport("libSDL2-2.0.so.0")]
-		static extern int SDL_JoystickDetachVirtual(int deviceIndex);
 
 		int device;
 		IntPtr joystick;
