@@ -76,7 +76,7 @@ namespace Happy_Fun_Bounce
 		bool boingsafety = false;
 		bool AlreadyLoaded = false;
 		bool devicechosen = false;
-		Color white = new Color(255,255,255);
+		Color white = Color.White;
 		Rectangle screen = new Rectangle(0,0,1280,720);
 		Random rand = new Random();
 		static Texture2D[] Symbol = new Texture2D[45];//0-6 are sad clocks. 7-32 are letters in alphabet. 33-44 are happy clocks.
