@@ -149,9 +149,8 @@ namespace Happy_Fun_Bounce
 		{
 			graphics = new GraphicsDeviceManager(this);
 			Content.RootDirectory = "Content";
-			// Matches the 1280x720 screen rectangle used for full-screen images.
-			graphics.PreferredBackBufferWidth = 1280;
-			graphics.PreferredBackBufferHeight = 720;
+			graphics.PreferredBackBufferWidth = screen.Width;
+			graphics.PreferredBackBufferHeight = screen.Height;
 
 			// Guide.IsTrialMode and Guide.IsVisible, used in Update and AllowPause, rely on this
 			// component.
