@@ -39,9 +39,9 @@ namespace Happy_Fun_Bounce.Tests
 			UpdateOrder = -1;
 			foreach (IGameComponent component in game.Components)
 			{
-				if (component is VirtualController)
+				if (component is VirtualController pad)
 				{
-					Pad = (VirtualController)component;
+					Pad = pad;
 				}
 			}
 		}
